@@ -284,10 +284,10 @@ namespace UnityEngine
 			Input.Clear();
 		}
 
-		/// <summary>Runs frames for the given game time.</summary>
+		/// <summary>Runs frames for the given game time, or until the game quits.</summary>
 		public static void Wait(double seconds)
 		{
-			for (int i = 0; i < Math.Round(seconds / step); i++) RunFrame();
+			for (int i = 0; i < Math.Round(seconds / step) && !HasQuit; i++) RunFrame();
 		}
 
 		internal static Object Instantiate(Object original)
