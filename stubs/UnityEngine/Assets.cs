@@ -43,7 +43,7 @@ namespace UnityEngine
 		public MovieTexture(float duration)
 		{
 			this.duration = duration;
-			audioClip = new AudioClip();
+			audioClip = new AudioClip { length = duration };
 		}
 
 		public float duration { get; private set; }
@@ -166,6 +166,8 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+		/// <summary>Seconds; 0 when the file does not tell.</summary>
+		public float length;
 	}
 
 	public class AudioSource : Behaviour
@@ -179,21 +181,29 @@ namespace UnityEngine
 		/// <summary>The clip of the last PlayOneShot.</summary>
 		public AudioClip lastOneShot;
 
-		public bool isPlaying { get; private set; }
+		bool playing;
+		float playedUntil;
+
+		/// <summary>A clip that does not loop ends after its length.</summary>
+		public bool isPlaying
+		{
+			get { return playing && (loop || clip.length <= 0 || Time.time < playedUntil); }
+		}
 
 		public void Play()
 		{
-			isPlaying = clip != null;
+			playing = clip != null;
+			if (playing) playedUntil = Time.time + clip.length;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
+			playing = false;
 		}
 
 		public void Pause()
 		{
-			isPlaying = false;
+			playing = false;
 		}
 
 		public void PlayOneShot(AudioClip clip)

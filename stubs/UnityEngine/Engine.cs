@@ -188,7 +188,7 @@ namespace UnityEngine
 				case ".wav":
 				case ".ogg":
 				case ".mp3":
-					asset = new AudioClip();
+					asset = new AudioClip { length = WavLength(File.ReadAllBytes(file)) };
 					break;
 				case ".mp4":
 				case ".mov":
@@ -204,6 +204,24 @@ namespace UnityEngine
 			long v = 0;
 			for (int i = 0; i < count; i++) v = (v << 8) | b[at + i];
 			return v;
+		}
+
+		/// <summary>The length in seconds of a RIFF WAVE file: its data size over its byte rate; 0 for other files.</summary>
+		static float WavLength(byte[] b)
+		{
+			long byteRate = 0;
+			for (long p = 12; p + 8 <= b.Length; p += 8 + LittleEndian(b, (int)p + 4))
+			{
+				string id = Encoding.ASCII.GetString(b, (int)p, 4);
+				if (id == "fmt " && p + 20 <= b.Length) byteRate = LittleEndian(b, (int)p + 16);
+				if (id == "data" && byteRate > 0) return (float)LittleEndian(b, (int)p + 4) / byteRate;
+			}
+			return 0;
+		}
+
+		static long LittleEndian(byte[] b, int at)
+		{
+			return b[at] | (long)b[at + 1] << 8 | (long)b[at + 2] << 16 | (long)b[at + 3] << 24;
 		}
 
 		/// <summary>The length in seconds that the movie header (moov/mvhd) of an MP4 file gives; 0 without one.</summary>
