@@ -72,8 +72,25 @@ public class MovieManager : FadeinPanel
     {
         EnableHideAndNext = NextOnEnd;
 
+        foreach (ResourcePath res in pathList)
         {
-            Show();
+            // Lookup by name is case-insensitive, as for sounds.
+            if (res.Name.ToLower().CompareTo(mov.ToLower()) == 0)
+            {
+                MovieTexture movie = Resources.Load(res.Path) as MovieTexture;
+                raw.texture = movie;
+                AudioSource audio = GetComponent<AudioSource>();
+                audio.clip = movie.audioClip;
+                audio.volume = volume;
+                audio.Play();
+                movie.Play();
+                bPlaying = true;
+                MovieEndTime = Time.time + movie.duration;
+                Show();
+                return;
+            }
         }
+
+        Debug.LogWarning("動画ファイル無し:" + mov);
     }
 }
