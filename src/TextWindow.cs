@@ -21,6 +21,7 @@ public class TextWindow : MonoBehaviour
 	public CanvasGroup canvasGroup;
 	public Image textBack;
 	public Image nameBack;
+	Color backColor;
 
 	void Awake()
 	{
@@ -43,6 +44,7 @@ public class TextWindow : MonoBehaviour
 	}
 	public void SetColor(Color c)
 	{
+		backColor = c;
 	}
 
 	public float GetUserOpacity()
@@ -92,6 +94,12 @@ public class TextWindow : MonoBehaviour
 	void Update()
 	{
 		canvasGroup.alpha = Opacity.Value * UserOpacity.Value;
+
+		// The window-opacity setting scales the colour's alpha on both backgrounds.
+		Color back = backColor;
+		back.a *= CM.configPanel.WindowOpacity.value;
+		textBack.color = back;
+		nameBack.color = back;
 
 		GetTextComponent();
 
