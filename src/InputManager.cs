@@ -30,6 +30,9 @@ public class InputManager : UnityEngine.MonoBehaviour {
             LastMovedPos = UnityEngine.Input.mousePosition;
             LastMovedTime = UnityEngine.Time.time;
         }
+
+        // The cursor hides once the mouse has rested for the configured number of seconds.
+        UnityEngine.Cursor.visible = UnityEngine.Time.time - LastMovedTime < CM.configPanel.config.CursorTime;
         
         if( UnityEngine.Input.GetMouseButtonDown( 0 ) )
         {
