@@ -358,7 +358,7 @@ public class Scene
 		config.DefaultVolumeDialog = MakeDialog("VolumeDefaultDialog", t);
 		var resolutions = Make<ResolutionCandidate>("Resolution", t);
 		resolutions.gameObject.AddComponent<Dropdown>();
-		resolutions.resolutionList = new List<string> { "1280x720", "1600x900", "1920x1080", "2560x1440" };
+		resolutions.resolutionList = new List<string> { "1280x720", "1600x900", "1920x1080", "2560x1440", "800x600" };
 		MakeButton("ConfigClose", t, config.Hide);
 		return config;
 	}

@@ -31,6 +31,7 @@ public class ResolutionCandidate : MonoBehaviour {
     dd.onValueChanged.AddListener(new UnityAction<int>(OnValueChanged));
 	}
   void OnValueChanged(int i) {
+    Screen.SetResolution((int)resV[i].x, (int)resV[i].y, Screen.fullScreen);
   }
 	// Update is called once per frame
 	void Update () {
