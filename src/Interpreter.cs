@@ -475,6 +475,8 @@ public class Interpreter : MonoBehaviour
 		scriptpath = Application.dataPath + AssetPath;
 		this.data = new List<ScriptData>();
 		files = System.IO.Directory.GetFiles(scriptpath, "*.txt", System.IO.SearchOption.AllDirectories);
+		// Sorted by name in natural order, so data[0] is the first script whatever the file system's order.
+		System.Array.Sort(files, new LogicalStringComparer());
 		foreach (string f in files)
 		{
 			var info = new System.IO.FileInfo(f);
