@@ -189,6 +189,7 @@ public class Scene
 
 		var debug = Make<DebugInfo>("DebugInfo", root);
 		debug.Info = Make<Text>("Info", debug.transform);
+		MakeButton("OpenScript", debug.transform, interpreter.OpenCurrentScriptInOtherProgram);
 		debug.gameObject.SetActive(false);
 		interpreter.DebugInfo = (RectTransform)debug.transform;
 	}

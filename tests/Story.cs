@@ -29,14 +29,30 @@ public sealed class Story
 	readonly ConsoleHost host;
 
 	/// <summary>The first script, 00000, holds the given lines; more scripts go as "name=line|line".</summary>
-	public Story(string lines, params string[] scripts)
+	public Story(string lines, params string[] scripts) : this(NewData(lines, scripts))
 	{
-		Data = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "story-" + Path.GetRandomFileName())).FullName;
-		Write("00000", lines);
-		foreach (var s in scripts) Write(s.Substring(0, s.IndexOf('=')), s.Substring(s.IndexOf('=') + 1).Replace('|', '\n'));
-		foreach (var a in Assets) File.WriteAllBytes(Asset(a), new byte[0]);
-		Movie("op", 2);
-		Movie("logo", 1);
+	}
+
+	/// <summary>The game started again on the data folder of an earlier story.</summary>
+	public Story Restart()
+	{
+		return new Story(Data);
+	}
+
+	static string NewData(string lines, string[] scripts)
+	{
+		var data = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "story-" + Path.GetRandomFileName())).FullName;
+		Write(data, "00000", lines);
+		foreach (var s in scripts) Write(data, s.Substring(0, s.IndexOf('=')), s.Substring(s.IndexOf('=') + 1).Replace('|', '\n'));
+		foreach (var a in Assets) File.WriteAllBytes(Asset(data, a), new byte[0]);
+		Movie(data, "op", 2);
+		Movie(data, "logo", 1);
+		return data;
+	}
+
+	Story(string data)
+	{
+		Data = data;
 		// GlobalData lives as long as the process, as it does in the game; each story starts anew.
 		typeof(GlobalData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Console.SetOut(Out);
@@ -45,22 +61,22 @@ public sealed class Story
 		host.Start(Scene);
 	}
 
-	string Write(string name, string text)
+	public static string Write(string data, string name, string text)
 	{
-		var path = Path.Combine(Data, "000_Data", "Script", name + ".txt");
+		var path = Path.Combine(data, "000_Data", "Script", name + ".txt");
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		File.WriteAllText(path, text, Encoding.UTF8);
 		return path;
 	}
 
-	string Asset(string name)
+	static string Asset(string data, string name)
 	{
-		var path = Path.Combine(Data, "Resources", name);
+		var path = Path.Combine(data, "Resources", name);
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		return path;
 	}
 
-	void Movie(string name, int seconds)
+	static void Movie(string data, string name, int seconds)
 	{
 		var mvhd = new byte[108];
 		mvhd[3] = 108;
@@ -71,7 +87,7 @@ public sealed class Story
 		moov[3] = 116;
 		Encoding.ASCII.GetBytes("moov").CopyTo(moov, 4);
 		mvhd.CopyTo(moov, 8);
-		File.WriteAllBytes(Asset("Movie/" + name + ".mp4"), moov);
+		File.WriteAllBytes(Asset(data, "Movie/" + name + ".mp4"), moov);
 	}
 
 	/// <summary>Runs the start's commands; returns what they printed and what the game logged.</summary>
@@ -80,6 +96,12 @@ public sealed class Story
 		int from = Out.ToString().Length;
 		foreach (var c in commands) host.Execute(c);
 		return Out.ToString().Substring(from);
+	}
+
+	/// <summary>Left clicks on the screen, each followed by time enough for a short line to type out.</summary>
+	public void Click(int times = 1)
+	{
+		for (int i = 0; i < times; i++) Do("", "wait 0.5");
 	}
 
 	/// <summary>Skips the logo and presses the title's start button.</summary>
@@ -96,6 +118,17 @@ public sealed class Story
 	public static string Text
 	{
 		get { return CM.textWindow.GetComponent<TMPro.TextMeshProUGUI>().text; }
+	}
+
+	/// <summary>The lines shown so far, as the backlog keeps them.</summary>
+	public static List<string> Lines
+	{
+		get { return (CM.backlog.infoList ?? new List<BacklogInfo>()).Select(i => i.str).ToList(); }
+	}
+
+	public static bool Shown(string panel)
+	{
+		return Find<FadeinPanel>(panel).visible;
 	}
 
 	public static AudioSource Source(string name)
