@@ -25,8 +25,7 @@ public class ReadingTests
 	{
 		var story = new Story("Akari:こんにちは、今日はいい天気ですね、本当に:akari_001\nno name here\nStranger:hi\n#GOTO_SCENE=00000");
 		story.Do("click TitleConfig", "slide MessageSpeed 0.25", "slide VolumeAkari 0.5", "click ConfigClose");
-		story.Begin();
-		story.Do("wait 1");
+		story.Do("click LogoSkip", "click StartButton", "wait 1");
 		Assert.InRange(Story.Text.Length, 10, 13);
 		story.Do("");
 		Assert.Equal("こんにちは、今日はいい天気ですね、本当に", Story.Text);
@@ -249,7 +248,7 @@ public class ReadingTests
 	{
 		var story = new Story("Akari:named\n#CLEAR_TEXT\n#NOP\n#UI_OPACITY=0.5,0\nafter");
 		story.Begin();
-		story.Click(2);
+		story.Click();
 		Assert.Equal(" ", Story.Text);
 		Assert.False(Story.Shown("NameWindow"));
 		story.Click();

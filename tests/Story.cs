@@ -104,10 +104,10 @@ public sealed class Story
 		for (int i = 0; i < times; i++) Do("", "wait 0.5");
 	}
 
-	/// <summary>Skips the logo and presses the title's start button.</summary>
+	/// <summary>Skips the logo and presses the title's start button; a short first line types out.</summary>
 	public string Begin()
 	{
-		return Do("click LogoSkip", "click StartButton");
+		return Do("click LogoSkip", "click StartButton", "wait 0.5");
 	}
 
 	public static T Find<T>(string name)
