@@ -503,7 +503,7 @@ public class Scene
 		check.save = loadPanel;
 		check.parentGroup = title.GetComponent<CanvasGroup>();
 
-		MakeButton("TitleLoad", t, loadPanel.Show);
+		MakeButton("TitleLoad", t, loadPanel.Show, loadPanel.UpdatePage);
 		MakeButton("TitleConfig", t, config.Show);
 		MakeButton("TitleExtra", t, extra.Show);
 		MakeButton("TitleQuit", t).gameObject.AddComponent<QuitButton>().dialog = quitDialog;
@@ -526,8 +526,8 @@ public class Scene
 		menu.Area.localPosition = new Vector3(640, 40, 0);
 		menu.Area.sizeDelta = new Vector2(1280, 80);
 		var t = menu.transform;
-		MakeButton("Save", t, savePanel.Show).gameObject.AddComponent<SaveTempImage>();
-		MakeButton("Load", t, loadPanel.Show);
+		MakeButton("Save", t, savePanel.Show, savePanel.UpdatePage).gameObject.AddComponent<SaveTempImage>();
+		MakeButton("Load", t, loadPanel.Show, loadPanel.UpdatePage);
 		MakeButton("QuickSave", t, savePanel.QuickSave).gameObject.AddComponent<QuickSave>();
 		MakeButton("QuickLoad", t, loadPanel.QuickLoad);
 		foreach (var toggle in new ImageToggleButton[] { MakeButton("Skip", t).gameObject.AddComponent<SkipButton>(), MakeButton("Auto", t).gameObject.AddComponent<AutoButton>() })
