@@ -141,6 +141,10 @@ public class Scene
 		prefabs.gameObject.SetActive(false);
 
 		Make<EventSystem>("EventSystem", root);
+		// The movie panels come first: they start, and take the left click, before the
+		// interpreter, so the click that reaches a MOVIE line does not also end its movie.
+		Logo = BuildLogo(root);
+		BuildMovie("MoviePanel", root, true);
 		var system = Make("System", root).transform;
 		var commands = Make<CommandProcessor>("CommandProcessor", system);
 		Make<InputManager>("InputManager", system);
@@ -168,8 +172,6 @@ public class Scene
 		MakeLabel("Text", choices.button.transform);
 
 		var backlog = BuildBacklog(root);
-		Logo = BuildLogo(root);
-		var movie = BuildMovie("MoviePanel", root, true);
 
 		var config = BuildConfig(root);
 		var title = MakePanel<FadeinPanel>("TitlePanel", root);

@@ -6,8 +6,9 @@ public class MovieTests
 	[Fact]
 	public void MoviePlaysForItsLengthThenTheStoryGoesOn()
 	{
-		var story = new Story("#MOVIE=op,0.5\nafter");
+		var story = new Story("before\n#MOVIE=op,0.5\nafter");
 		story.Begin();
+		story.Do("");
 		var movie = Story.Find<MovieManager>("MoviePanel");
 		Assert.True(movie.visible);
 		Assert.Equal("op", Story.Find<RawImage>("MoviePanelImage").texture.name);
