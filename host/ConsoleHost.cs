@@ -23,6 +23,7 @@ public class ConsoleHost
 	readonly TextWriter output;
 	string shownText = "";
 	string shownName = "";
+	string shownChoices = "";
 	bool windowShown = true;
 	HashSet<string> shownPanels = new HashSet<string>();
 
@@ -121,8 +122,14 @@ public class ConsoleHost
 
 	static IEnumerable<string> Panels()
 	{
-		return UnityEngine.Object.FindObjectsOfType<FadeinPanel>()
+		var panels = UnityEngine.Object.FindObjectsOfType<FadeinPanel>()
 			.Where(p => !(p is CharaNameWindow) && p.GetComponent<TextEnd>() == null && p.visible).Select(p => p.name);
+		return CM.backlog.BacklogWindow.activeSelf ? panels.Concat(new[] { "Backlog" }) : panels;
+	}
+
+	static string Choices()
+	{
+		return string.Join(" | ", UnityEngine.Object.FindObjectsOfType<SelectButton>().Select(b => b.text));
 	}
 
 	static string Text()
@@ -153,6 +160,11 @@ public class ConsoleHost
 			windowShown = !windowShown;
 			output.WriteLine("text window: " + (windowShown ? "shown" : "hidden"));
 		}
+		if (Choices() != shownChoices)
+		{
+			shownChoices = Choices();
+			if (shownChoices.Length > 0) output.WriteLine("choices: " + shownChoices);
+		}
 		var panels = new HashSet<string>(Panels());
 		foreach (var p in panels.Except(shownPanels)) output.WriteLine("shown: " + p);
 		foreach (var p in shownPanels.Except(panels)) output.WriteLine("hidden: " + p);
@@ -180,6 +192,11 @@ public class ConsoleHost
 		w.WriteLine("text window: alpha " + F(window.canvasGroup.alpha) + ", back " + window.textBack.color
 			+ ", text \"" + Text() + "\"" + (window.isFinished() ? "" : " (typing)"));
 		w.WriteLine("name: " + (Name().Length > 0 ? Name() + " " + CM.nameWindow.fontMaterial.GetColor("_Color") : "(none)"));
+		if (Choices().Length > 0) w.WriteLine("choices: " + Choices());
+		if (CM.backlog.BacklogWindow.activeSelf)
+		{
+			foreach (var item in CM.backlog.content.GetComponentsInChildren<TextMeshProUGUI>()) w.WriteLine("log: " + item.text);
+		}
 		foreach (var still in UnityEngine.Object.FindObjectsOfType<StillImage>())
 		{
 			if (still.GetComponentInParent<Character>() == null) w.WriteLine("image " + still.stillName + ": " + Describe(still));
