@@ -48,7 +48,6 @@ namespace UnityEngine
 
 		public float duration { get; private set; }
 		public AudioClip audioClip { get; private set; }
-		public bool isPlaying { get; private set; }
 
 		public override string name
 		{
@@ -60,9 +59,9 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Nothing is drawn; the movie's sound is the clip that an AudioSource plays.</summary>
 		public void Play()
 		{
-			isPlaying = true;
 		}
 	}
 

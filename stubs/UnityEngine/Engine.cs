@@ -17,7 +17,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		C,
 		P,
 		DownArrow,
