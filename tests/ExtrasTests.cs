@@ -90,7 +90,7 @@ public class ExtrasTests
 	[Fact]
 	public void J30_EditModeRereadsChangedScriptsShowsDebugInfoAndReloadsByArrowKeys()
 	{
-		var story = new Story("one\ntwo\nthree");
+		var story = new Story("one\n$m\nthree", "m=$m|macro");
 		story.Begin();
 		story.Click();
 		var info = Story.Find<Text>("Info").text;
@@ -98,8 +98,10 @@ public class ExtrasTests
 		Assert.Contains("GlobalParams", info);
 		Assert.Contains("Locked:", info);
 
-		var file = Story.Write(story.Data, "00000", "one\nTWO changed\nthree");
-		File.SetLastWriteTime(file, DateTime.Now.AddMinutes(1));
+		File.SetLastWriteTime(Story.Write(story.Data, "m", "$m\nnew macro"), DateTime.Now.AddMinutes(1));
+		story.Do("wait 2.6");
+		Assert.Equal("new macro", Story.Text);
+		File.SetLastWriteTime(Story.Write(story.Data, "00000", "one\nTWO changed\nthree"), DateTime.Now.AddMinutes(1));
 		story.Do("wait 2.6");
 		Assert.Equal("TWO changed", Story.Text);
 		story.Do("key LeftArrow", "wait 0.5");

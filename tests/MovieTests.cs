@@ -14,6 +14,7 @@ public class MovieTests
 		Assert.Equal("op", Story.Find<RawImage>("MoviePanelImage").texture.name);
 		Assert.True(Story.Source("MoviePanel").isPlaying);
 		Assert.Equal(0.5f, Story.Source("MoviePanel").volume);
+		Assert.Equal(0f, Story.Source("Voice").volume);
 
 		story.Do("wait 1");
 		Assert.True(movie.visible);
