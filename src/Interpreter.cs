@@ -187,11 +187,13 @@ public class Interpreter : MonoBehaviour
 
 	/// <summary>
 	/// Replays the script from its start up to the target line so every command before it takes
-	/// effect, with the selection window hidden meanwhile.
+	/// effect, with the selection window hidden meanwhile. The replay runs with the given
+	/// parameters (as GetAllParams writes them) and regions, so the blocks they select run as
+	/// they did; none are given for a new start.
 	/// </summary>
-	public void Load(string file, int line)
+	public void Load(string file, int line, string param = "", List<string> regions = null)
 	{
-		GlobalData.Instance.ResetAllParams();
+		GlobalData.Instance.ReadAllParams(param);
 		ResetALL();
 
 		CM.commandProcessor.LoadingMode = true;
@@ -200,6 +202,7 @@ public class Interpreter : MonoBehaviour
 
 
 		OpenScript(file);
+		GlobalData.Instance.RegionString = regions ?? new List<string>();
 
 		// Each Next also records LastLine, and one call may advance several lines through
 		// commands, so CurrentLine can end past the target.
@@ -229,11 +232,11 @@ public class Interpreter : MonoBehaviour
 
 		if ((LastLineCollection.Count) <= num)
 		{//文頭
-			Load(data[CurrentScript].name, 0);
+			Load(data[CurrentScript].name, 0, GlobalData.Instance.GetAllParams(), GlobalData.Instance.RegionString);
 			return;
 		}
 
-		Load(data[CurrentScript].name, LastLineCollection[LastLineCollection.Count - num - 1]);
+		Load(data[CurrentScript].name, LastLineCollection[LastLineCollection.Count - num - 1], GlobalData.Instance.GetAllParams(), GlobalData.Instance.RegionString);
 	}
 
 	public void ResetALL()
@@ -455,7 +458,7 @@ public class Interpreter : MonoBehaviour
 				lastline = LastLineCollection[LastLineCollection.Count - 1];
 			}
 			// Reloading returns to the last recorded line, or line 0 when none is recorded.
-			this.Load(data[CurrentScript].name, lastline);
+			this.Load(data[CurrentScript].name, lastline, GlobalData.Instance.GetAllParams(), GlobalData.Instance.RegionString);
 		}
 	}
 

@@ -61,13 +61,8 @@ public class SaveData {
       LoadString(sr);
     }
     // Runs only after every field has been read, so a read that fails leaves the interpreter
-    // unchanged.
-    CM.interpreter.Load(Scene, Line);
-    GlobalData.Instance.ReadAllParams(GlobalParam);
-    GlobalData.Instance.RegionString = new List<string>();
-    for (int i = 0; i < LocalParam.Count; i++) {
-      GlobalData.Instance.RegionString.Add(LocalParam[i]);
-    }
+    // unchanged; the replay runs with the saved parameters and regions.
+    CM.interpreter.Load(Scene, Line, GlobalParam, LocalParam);
   }
 
 }

@@ -90,18 +90,20 @@ public class ExtrasTests
 	[Fact]
 	public void J30_EditModeRereadsChangedScriptsShowsDebugInfoAndReloadsByArrowKeys()
 	{
-		var story = new Story("one\n$m\nthree", "m=$m|macro");
+		var story = new Story("#CHOICE=go,k,1,r\none\n#REGION=r\n$m\n#ENDREGION\nthree", "m=$m|macro");
 		story.Begin();
-		story.Click();
+		story.Do("click go", "wait 0.5");
 		var info = Story.Find<Text>("Info").text;
-		Assert.Contains("File:00000,Line: 2", info);
+		Assert.Contains("File:00000,Line: 4", info);
 		Assert.Contains("GlobalParams", info);
 		Assert.Contains("Locked:", info);
 
+		// A reload inside a choice's region keeps the choice's parameter and region.
 		File.SetLastWriteTime(Story.Write(story.Data, "m", "$m\nnew macro"), DateTime.Now.AddMinutes(1));
 		story.Do("wait 2.6");
 		Assert.Equal("new macro", Story.Text);
-		File.SetLastWriteTime(Story.Write(story.Data, "00000", "one\nTWO changed\nthree"), DateTime.Now.AddMinutes(1));
+		Assert.Contains("k:1", Story.Find<Text>("Info").text);
+		File.SetLastWriteTime(Story.Write(story.Data, "00000", "#CHOICE=go,k,1,r\none\n#REGION=r\nTWO changed\n#ENDREGION\nthree"), DateTime.Now.AddMinutes(1));
 		story.Do("wait 2.6");
 		Assert.Equal("TWO changed", Story.Text);
 		story.Do("key LeftArrow", "wait 0.5");

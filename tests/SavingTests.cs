@@ -53,16 +53,17 @@ public class SavingTests
 	[Fact]
 	public void J22_LoadReplaysToTheSavedLineWithParametersAndRegions()
 	{
-		var story = new Story("#CHOICE=go,k,3,r\npick\nsecond\n#REGION=r\nthird\n#ENDREGION\nfourth");
+		var story = new Story("#CHOICE=go,k,3,r\npick\n#REGION=r\n#BGIMAGE=bg02,0\nthird\n#ENDREGION\nfourth");
 		story.Begin();
 		story.Do("click go", "wait 0.5", "click Save", "click SaveSlot1", "click SaveDialogYes", "click SaveClose", "wait 0.5");
-		story.Click(2);
+		story.Click();
 		Assert.Equal("fourth", Story.Text);
 		story.Do("click Title", "click TitleDialogYes", "wait 0.5", "click TitleLoad", "click LoadSlot2");
 		Assert.False(Story.Find<Button>("LoadSlot2").enabled);
 		Assert.False(Story.Shown("LoadDialog"));
 		story.Do("click LoadSlot1", "click LoadDialogYes", "wait 0.5");
-		Assert.Equal("second", Story.Text);
+		Assert.Equal("third", Story.Text);
+		Assert.Equal("bg02", Story.Find<Renderer>("BG").sharedMaterial.GetTexture("_NextTex").name);
 		Assert.Equal(3f, GlobalData.Instance.GetParam("k"));
 		Assert.Contains("r", GlobalData.Instance.RegionString);
 		Assert.False(Story.Shown("LoadPanel"));
