@@ -19,7 +19,7 @@ public class StageTests
 	{
 		var story = new Story("#BGIMAGE=bg01,0\n#BGIMAGE=bg02,1\n#BG_MOVE=10,20,0,0\n#STILL=ev01_1,0\n#STILL_MOVE=ev01,5,6,0,0\n"
 			+ "#STILL_SIZE=ev01,2,0\n#STILL_OPACITY=ev01,0.5,0\n#STILL_PULSE=ev01,0,1,0,10,3.14159,0\nshown\n#STILL=ev01_3,0\npartial\n"
-			+ "#STILL_CLEAR=ev01,0\n#STILL=ev01_2,0\n#STILL_CLEAR\ncleared");
+			+ "#STILL_CLEAR=ev01,0\n#STILL=ev01_2,0\n#STILL_OPACITY=ev01,0,0\ngone\n#STILL_OPACITY=ev01,1,1\nback\n#STILL_CLEAR\ncleared");
 		story.Begin();
 		Assert.Equal("bg01", Look("BG").GetTexture("_MainTex").name);
 		Assert.Equal("bg02", Look("BG").GetTexture("_NextTex").name);
@@ -39,6 +39,10 @@ public class StageTests
 		Assert.Equal("ev01_3[0.2&0.1&0.6&0.5]", Look("ev01").GetTexture("_NextSub").name);
 		Assert.Equal(new Vector4(0.2f, 0.5f, 2.5f, 2.5f).ToString(), Look("ev01").GetVector("_NextOffset").ToString());
 
+		// A still faded out fades back in.
+		story.Click(2);
+		story.Do("wait 1");
+		Assert.Equal(1f, Look("ev01").GetFloat("_opacity"));
 		story.Click();
 		story.Do("wait 1");
 		Assert.Equal(new[] { "BG" }, Object.FindObjectsOfType<StillImage>().Where(s => s.GetComponentInParent<Character>() == null).Select(s => s.name));
@@ -49,7 +53,7 @@ public class StageTests
 	{
 		var story = new Story("#CHARA_SET=Akari,2_angry,0\n#CHARA_IN=Akari,0\n#CHARA_SET=Ren,1_normal,0\n#CHARA_IN=Ren,0\n#CHARA_SORT=300,10,0,0\nshown\n"
 			+ "#CHARA_MOVE=Akari,1,2,0.05,0\n#CHARA_UD=Ren,5,3.14159,0\n#CHARA_LR=Akari,5,3.14159,0\n#MANPU_OPACITY=Akari,sweat,1,0\n#MANPU_MOVE=Akari,sweat,3,4,0,0\nmoved\n"
-			+ "#MANPU_CLEAR=Akari,0\n#CHARA_OUT=Ren,0\nout");
+			+ "#MANPU_CLEAR=Akari,0\n#CHARA_OUT=Ren,0\nout\n#CHARA_SET=Ren,1_normal,0\n#CHARA_IN=Ren,0.5\nback");
 		story.Begin();
 		var akari = Story.Find<Character>("Akari");
 		var ren = Story.Find<Character>("Ren");
@@ -72,6 +76,11 @@ public class StageTests
 		Assert.False(sweat.gameObject.activeSelf);
 		Assert.False(ren.gameObject.activeSelf);
 		Assert.False(ren.visible);
+
+		// A character faded out fades back in.
+		story.Click();
+		Assert.True(ren.gameObject.activeSelf);
+		Assert.Equal(1f, Look("Ren").GetFloat("_opacity"));
 	}
 
 	[Fact]

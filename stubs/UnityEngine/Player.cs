@@ -272,9 +272,11 @@ namespace UnityEngine
 					Send(mb, "Start");
 				}
 			}
-			foreach (var mb in behaviours.ToArray())
+			// Update goes to the behaviours active and enabled when the pass begins: one activated
+			// during the pass gets its first Update in the next frame.
+			foreach (var mb in behaviours.FindAll(b => !b.destroyed && b.started && b.enabled && b.gameObject.activeInHierarchy))
 			{
-				if (!mb.destroyed && mb.started && mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
+				if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
 			}
 			foreach (var r in routines.ToArray())
 			{
