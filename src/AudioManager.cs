@@ -85,8 +85,14 @@ public class AudioManager : MonoBehaviour
 		BGM[0].Play();
 	}
 
+	/// <summary>
+	/// Set by Mute for a movie; Update leaves the BGM volumes at 0 until the next PlayBGM.
+	/// </summary>
+	bool Muted;
+
 	public void Mute()
 	{
+		Muted = true;
 		Voice.volume = 0;
 		for (int i = 0; i < BGM.Count; i++)
 		{
@@ -101,6 +107,7 @@ public class AudioManager : MonoBehaviour
 
 	void Update()
 	{
+		if (Muted) return;
 		// Recomputed every frame so config slider changes and the BGMVolume_Second fade apply
 		// while music plays. Example: CrossFade 0.25, all other factors 1 gives slot 0 at 0.75 and
 		// slot 1 at 0.25.
@@ -119,6 +126,7 @@ public class AudioManager : MonoBehaviour
 
 	public void PlayBGM(AudioClip clip, float time, bool bLoop = true)
 	{
+		Muted = false;
 		// New music goes into whichever slot is currently silent: slot 1 when the fade rests at 0,
 		// otherwise slot 0, and CrossFade then moves toward that index.
 		int index = (CrossFade.Value == 0) ? 1 : 0;

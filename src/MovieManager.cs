@@ -40,10 +40,11 @@ public class MovieManager : FadeinPanel
     void Update()
     {
         base.Update();
-        // When the end time passes, the panel closes, the BGM call with an empty name runs, and
-        // the texture is cleared after the fade.
+        // When the end time passes, the panel closes, the movie's sound stops, the BGM call with
+        // an empty name runs, and the texture is cleared after the fade.
         if (Time.time > MovieEndTime)
         {
+            GetComponent<AudioSource>().Stop();
             if (EnableHideAndNext)
                 HideAndNext();
             else

@@ -6,7 +6,7 @@ public class MovieTests
 	[Fact]
 	public void MoviePlaysForItsLengthThenTheStoryGoesOn()
 	{
-		var story = new Story("before\n#MOVIE=op,0.5\nafter");
+		var story = new Story("#BGM=bgm01\nbefore\n#MOVIE=op,0.5\nafter");
 		story.Begin();
 		story.Do("");
 		var movie = Story.Find<MovieManager>("MoviePanel");
@@ -18,6 +18,7 @@ public class MovieTests
 
 		story.Do("wait 1");
 		Assert.True(movie.visible);
+		Assert.Equal(0f, Story.Source("BGM1").volume);
 		story.Do("wait 1.5");
 		Assert.False(movie.visible);
 		Assert.Equal("after", Story.Text);
@@ -30,6 +31,7 @@ public class MovieTests
 		story.Begin();
 		story.Do("", "wait 0.5");
 		Assert.False(Story.Find<MovieManager>("MoviePanel").visible);
+		Assert.False(Story.Source("MoviePanel").isPlaying);
 		Assert.Equal("after", Story.Text);
 	}
 
