@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -37,12 +38,24 @@ public class Scene
 		Root.SetActive(true);
 	}
 
-	/// <summary>What the logo animation's events call when it starts.</summary>
+	/// <summary>
+	/// Stands in for the logo animation, whose events call PlayLogoAnim's methods in turn: the
+	/// movie and the maker voice, the attention voice once that has ended, and the end of the
+	/// sequence once the movie has ended. It runs on the logo, so Skip cuts it short.
+	/// </summary>
 	public void PlayLogo()
+	{
+		Logo.StartCoroutine(LogoAnimation());
+	}
+
+	IEnumerator LogoAnimation()
 	{
 		Logo.Play("logo");
 		Logo.PlayMakerVoice();
+		while (CM.audioManager.Voice.isPlaying) yield return null;
 		Logo.PlayAttentionVoice();
+		while (Logo.mov.visible) yield return null;
+		Logo.Skip();
 	}
 
 	// ---- helpers ----

@@ -70,7 +70,7 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void J29_TheLogoPlaysItsMovieAndAVoiceAndSkipGoesToTheTitleMusic()
+	public void J29_TheLogoPlaysItsMovieAndVoicesAndEndsOrIsSkippedIntoTheTitleMusic()
 	{
 		var story = new Story("text");
 		Assert.True(Story.Shown("LogoMovie"));
@@ -83,8 +83,16 @@ public class ExtrasTests
 		Assert.False(Story.Source("Voice").isPlaying);
 		Assert.Contains(new[] { "BGM1", "BGM2" }, s => Story.Source(s).isPlaying && Story.Source(s).clip.name == "title");
 
-		new Story("text").Do("wait 1.5");
-		Assert.False(Story.Shown("LogoMovie"));
+		// A logo that plays out: the attention voice follows the maker voice, then the logo goes
+		// and the title's music plays at full volume.
+		Story.Sound(story.Data, "Voice/maker_01", 500);
+		story = story.Restart();
+		Assert.Equal("maker_01", Story.Source("Voice").clip.name);
+		story.Do("wait 0.5");
+		Assert.Equal("attention_01", Story.Source("Voice").clip.name);
+		story.Do("wait 1.5");
+		Assert.Null(GameObject.Find("Logo"));
+		Assert.Contains(new[] { "BGM1", "BGM2" }, s => Story.Source(s).volume == 1 && Story.Source(s).clip.name == "title");
 	}
 
 	[Fact]

@@ -90,6 +90,19 @@ public sealed class Story
 		File.WriteAllBytes(Asset(data, "Movie/" + name + ".mp4"), moov);
 	}
 
+	/// <summary>A WAVE header whose data lasts the given time, at 1000 bytes a second.</summary>
+	public static void Sound(string data, string name, int milliseconds)
+	{
+		var wav = new byte[44];
+		Encoding.ASCII.GetBytes("RIFF").CopyTo(wav, 0);
+		Encoding.ASCII.GetBytes("WAVEfmt ").CopyTo(wav, 8);
+		wav[16] = 16;
+		wav[28] = 1000 & 255; wav[29] = 1000 >> 8;
+		Encoding.ASCII.GetBytes("data").CopyTo(wav, 36);
+		wav[40] = (byte)(milliseconds & 255); wav[41] = (byte)(milliseconds >> 8);
+		File.WriteAllBytes(Asset(data, "Sound/" + name + ".wav"), wav);
+	}
+
 	/// <summary>Runs the start's commands; returns what they printed and what the game logged.</summary>
 	public string Do(params string[] commands)
 	{
