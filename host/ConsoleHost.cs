@@ -216,7 +216,7 @@ public class ConsoleHost
 		{
 			w.WriteLine("overlay: mask " + (o.MaskTex.value == null ? "(fade)" : o.MaskTex.value.name) + " value " + F(o.MaskValue.value)
 				+ " rate " + F(o.maskRate.value) + " tiling " + o.Tiling.value + ", fade " + o.fadeColor.value + " alpha " + F(o.fadeAlpha.value)
-				+ ", belt " + F(o.BlackBelt.value) + ", filter " + o.multiColor.value + " alpha " + F(o.multiAlpha.value));
+				+ ", belt " + F(o.BlackBelt.value) + ", filter " + o.multiColor.value + " alpha " + F(o.multiAlpha.value) + ", sepia " + F(o.sepiaAlpha.value));
 		}
 		var cam = CM.cameraMove;
 		w.WriteLine("camera: at " + cam.transform.localPosition + ", field of view " + F(cam.GetComponent<Camera>().fieldOfView)

@@ -78,6 +78,7 @@ public class OverlayEffect : MonoBehaviour {
 
 		overlayEffectPPS.multiColor.Override(ColorFilter);
 		overlayEffectPPS.multiAlpha.Override(MultiAlpha.Value) ;
+		overlayEffectPPS.sepiaAlpha.Override(SepiaAlpha.Value) ;
 
 		overlayEffectPPS.fadeColor.Override(fadeColor) ;
 		// Until Capture runs, the fade colour is drawn at full alpha in place of a captured frame.
@@ -133,6 +134,7 @@ public class OverlayEffect : MonoBehaviour {
 public sealed class OverlayEffectPPS : PostProcessEffectSettings
 {
 	public FloatParameter multiAlpha = new FloatParameter{value = 0f};
+	public FloatParameter sepiaAlpha = new FloatParameter{value = 0f};
 	public FloatParameter fadeAlpha = new FloatParameter{value = 0f};
 
 	public FloatParameter maskRate = new FloatParameter{value = 0f};

@@ -126,11 +126,10 @@ public class StageTests
 		Assert.Equal(0.5f, pps.multiAlpha.value);
 		Assert.Equal(Color.white, pps.fadeColor.value);
 		Assert.Equal(0f, pps.fadeAlpha.value);
-		Assert.Equal(0.7f, CM.overlayEffect.SepiaAlpha.Value);
+		Assert.Equal(0.7f, pps.sepiaAlpha.value);
 
 		story.Click();
-		Assert.Equal(new[] { 1, 0.5f, 0, 1 }, new[] { pps.MaskValue.value, pps.BlackBelt.value, pps.multiAlpha.value, pps.fadeAlpha.value });
-		Assert.Equal(0f, CM.overlayEffect.SepiaAlpha.Value);
+		Assert.Equal(new[] { 1, 0.5f, 0, 1, 0 }, new[] { pps.MaskValue.value, pps.BlackBelt.value, pps.multiAlpha.value, pps.fadeAlpha.value, pps.sepiaAlpha.value });
 	}
 
 	[Fact]
