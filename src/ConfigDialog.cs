@@ -178,6 +178,8 @@ public class ConfigPanel : FadeinPanel {
       // ApplyVolumeView skips the character sliders.
       config = new ConfigData();
     }
+    // The saved aspect is handed to the screen manager: 0 is 16:9, 1 is 16:10 and 2 is 4:3.
+    CM.screenManager._aspect = new[] { 16f / 9f, 16f / 10f, 1.3333333f }[config.Aspect];
     bt_WindowMode.onClick.AddListener(new UnityAction(window));
     bt_FullScreen.onClick.AddListener(new UnityAction(fullscreen));
     bt_screen16_9.onClick.AddListener(new UnityAction(aspect169));

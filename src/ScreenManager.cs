@@ -132,9 +132,9 @@ public class ScreenManager : MonoBehaviour
 		}
 		else
 		{
-			// Going back to a window of the same size as the screen would change nothing visible,
-			// so the stored size is halved.
-			if ((LastReso.x == Screen.width) && (LastReso.y == Screen.height))
+			// Going back to a window as large as the display would change nothing visible, so the
+			// stored size is halved.
+			if ((LastReso.x == Screen.currentResolution.width) && (LastReso.y == Screen.currentResolution.height))
 			{
 				LastReso.x /= 2;
 				LastReso.y /= 2;

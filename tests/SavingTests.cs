@@ -110,7 +110,7 @@ public class SavingTests
 		Assert.Equal(1920, Screen.width);
 		story.Do("click WindowMode", "click Aspect4_3", "wait 0.5");
 		Assert.False(Screen.fullScreen);
-		Assert.Equal(Screen.width * 3 / 4, Screen.height);
+		Assert.Equal(new[] { 1280, 960 }, new[] { Screen.width, Screen.height });
 		story.Do("click Cursor10s", "click SkipAll", "click SyncVoiceYes", "slide MessageSpeed 0.8", "slide MasterVolume 0.6", "slide VolumeRen 0.2");
 		Assert.Equal("Selected", Story.Find<Image>("Cursor10s").sprite.name);
 		story.Do("right");
@@ -119,6 +119,8 @@ public class SavingTests
 		story = story.Restart();
 		var config = CM.configPanel.config;
 		Assert.Equal(new[] { 2, 10 }, new[] { config.Aspect, config.CursorTime });
+		story.Do("resize 1000 700", "wait 0.5");
+		Assert.Equal(new[] { 1000, 750 }, new[] { Screen.width, Screen.height });
 		Assert.True(config.SkipALL && config.SyncVoice);
 		Assert.Equal(new[] { 0.8f, 0.6f, 0.2f }, new[] { CM.configPanel.MessageSpeed.value, CM.configPanel.MasterVolume.value, Story.Find<Slider>("VolumeRen").value });
 		story.Begin();
