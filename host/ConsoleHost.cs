@@ -139,7 +139,8 @@ public class ConsoleHost
 
 	static string Name()
 	{
-		return CM.nameWindow.visible ? CM.nameWindow.GetComponentInChildren<TextMeshProUGUI>().text : "";
+		// By what is drawn: the replay of a load can leave a shown name window not interactable.
+		return CM.nameWindow.GetComponent<CanvasGroup>().alpha > 0 ? CM.nameWindow.GetComponentInChildren<TextMeshProUGUI>().text : "";
 	}
 
 	/// <summary>Tells what changed: the text, the name, the text window and the panels shown.</summary>

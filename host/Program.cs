@@ -16,11 +16,13 @@ public static class Program
 			Console.Error.WriteLine("usage: Host.exe [data folder holding 000_Data/Script]");
 			return 2;
 		}
+		// Commands and output are UTF-8, whatever the locale.
 		Console.OutputEncoding = new UTF8Encoding(false);
+		var input = new StreamReader(Console.OpenStandardInput(), new UTF8Encoding(false));
 		var host = new ConsoleHost(Console.Out);
 		host.Start(new Scene(data));
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while ((line = input.ReadLine()) != null)
 		{
 			if (!host.Execute(line)) break;
 		}

@@ -1,4 +1,8 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using UnityEngine.UI;
@@ -192,6 +196,24 @@ public class ReadingTests
 		var tint = ConsoleHost.Find("Sea").GetComponentInChildren<TMPro.TextMeshProUGUI>().color;
 		Assert.Equal(new[] { 0.6f, 0.6f, 0.6f }, new[] { tint.r, tint.g, tint.b });
 		Assert.Equal(1f, ConsoleHost.Find("Hill").GetComponentInChildren<TMPro.TextMeshProUGUI>().color.r);
+	}
+
+	[Fact]
+	public void J9_TheStartClicksAChoiceByItsJapaneseLabelInTheCLocale()
+	{
+		var data = new Story("#CHOICE=海へ行く,dest,1,sea\nどこへ？\n#REGION=sea\n海だ\n#ENDREGION").Data;
+		var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" \"" + data + "\"")
+		{
+			UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8,
+		};
+		start.EnvironmentVariables["LANG"] = start.EnvironmentVariables["LC_ALL"] = "C";
+		using (var host = Process.Start(start))
+		{
+			var input = new StreamWriter(host.StandardInput.BaseStream, new UTF8Encoding(false));
+			input.Write("click LogoSkip\nclick StartButton\nwait 1\nclick 海へ行く\nwait 1\n");
+			input.Close();
+			Assert.Contains("text: 海だ", host.StandardOutput.ReadToEnd());
+		}
 	}
 
 	[Fact]

@@ -53,7 +53,7 @@ public class SavingTests
 	[Fact]
 	public void J22_LoadReplaysToTheSavedLineWithParametersAndRegions()
 	{
-		var story = new Story("#CHOICE=go,k,3,r\npick\n#REGION=r\n#BGIMAGE=bg02,0\nthird\n#ENDREGION\nfourth");
+		var story = new Story("#CHOICE=go,k,3,r\npick\n#REGION=r\n#BGIMAGE=bg02,0\nAkari:third\n#ENDREGION\nfourth");
 		story.Begin();
 		story.Do("click go", "wait 0.5", "click Save", "click SaveSlot1", "click SaveDialogYes", "click SaveClose", "wait 0.5");
 		story.Click();
@@ -61,7 +61,7 @@ public class SavingTests
 		story.Do("click Title", "click TitleDialogYes", "wait 0.5", "click TitleLoad", "click LoadSlot2");
 		Assert.False(Story.Find<Button>("LoadSlot2").enabled);
 		Assert.False(Story.Shown("LoadDialog"));
-		story.Do("click LoadSlot1", "click LoadDialogYes", "wait 0.5");
+		Assert.Contains("name: Akari", story.Do("click LoadSlot1", "click LoadDialogYes", "wait 0.5"));
 		Assert.Equal("third", Story.Text);
 		Assert.Equal("bg02", Story.Find<Renderer>("BG").sharedMaterial.GetTexture("_NextTex").name);
 		Assert.Equal(3f, GlobalData.Instance.GetParam("k"));
