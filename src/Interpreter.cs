@@ -263,18 +263,18 @@ public class Interpreter : MonoBehaviour
 		WaitFlag = false;
 		CM.textWindow.SetUserOpacity(1, 0);
 
+		if (!CM.textWindow.isFinished())
+		{
+			CM.textWindow.Finish();
+			return;
+		}
+
 		// Inside a skipped region lines are not recorded, so LastLineCollection only holds lines
 		// the player could return to.
 		if (!bSkipRegion)
 		{
 			LastLine = CurrentLine;
 			LastLineCollection.Add(LastLine);
-		}
-
-		if (!CM.textWindow.isFinished())
-		{
-			CM.textWindow.Finish();
-			return;
 		}
 
 		// Past the end of the script nothing happens, so repeated calls are harmless.

@@ -99,6 +99,14 @@ public class SavingTests
 		Assert.Equal("c", Story.Text);
 		story.Do("click QuickLoad", "wait 0.5");
 		Assert.Equal("b", Story.Text);
+
+		// A save after the click that completes a typing line returns to that line.
+		story = new Story("a\n" + new string('d', 60) + "\ne\nf");
+		story.Begin();
+		story.Do("", "", "click QuickSave");
+		story.Click(2);
+		story.Do("click QuickLoad", "wait 0.5");
+		Assert.StartsWith("d", Story.Text);
 	}
 
 	[Fact]
