@@ -94,18 +94,18 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "REGION_LESS":
                 // LESS runs the body only when the parameter is strictly below the threshold;
                 // equal values skip it.
-                if(GlobalData.Instance.GetParam(args[0]) >= float.Parse(args[1])) CM.interpreter.bSkipRegion = true; 
+                if(GlobalData.Instance.GetParam(args[0]) >= float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.bSkipRegion = true; 
                 break;
             case "REGION_GREATER":
-                if(GlobalData.Instance.GetParam(args[0]) <= float.Parse(args[1])) CM.interpreter.bSkipRegion = true; 
+                if(GlobalData.Instance.GetParam(args[0]) <= float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.bSkipRegion = true; 
                 break;
             case "REGION_EQUAL":
                 // Equality here is exact float comparison, so a parameter of 0.1 built up by
                 // arithmetic may never equal a parsed "0.1".
-                if(GlobalData.Instance.GetParam(args[0]) != float.Parse(args[1])) CM.interpreter.bSkipRegion = true; 
+                if(GlobalData.Instance.GetParam(args[0]) != float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.bSkipRegion = true; 
                 break;
             case "REGION_NOT_EQUAL":
-                if(GlobalData.Instance.GetParam(args[0]) == float.Parse(args[1])) CM.interpreter.bSkipRegion = true; 
+                if(GlobalData.Instance.GetParam(args[0]) == float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.bSkipRegion = true; 
                 break;
             case "REGION_CLEARED":
                 // Every listed clear must be present; one missing clear is enough to skip the
@@ -121,35 +121,35 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
                 if (!ShowSelection) return true;
                 StopSkip();
                 StopAuto();
-                CM.selectButtonPanel.GenerateButtons(args[0], args[1], float.Parse(args[2]), args[3]);
+                CM.selectButtonPanel.GenerateButtons(args[0], args[1], float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), args[3]);
                 break;
             
             case "CAMERA_SHAKE":
                 if (LoadingMode) break;
                 // The first argument is scaled by 0.01, so a script value of 50 passes 0.5 as the
                 // shake strength.
-                CM.cameraMove.RandomShake(float.Parse(args[0]) * 0.01f, float.Parse(args[1]));
+                CM.cameraMove.RandomShake(float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) * 0.01f, float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "CAMERA_FLASH":
                 if (LoadingMode) break;
                 CM.overlayEffect.SetMask(args[0]);
                 CM.overlayEffect.fadeColor = new UnityEngine.Color(
-                    float.Parse(args[1]), float.Parse(args[2]), float.Parse(args[3]));
+                    float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
                 // Fade, flash and filter take their colour channels as 0 to 1 floats, unlike
                 // UI_COLOR which takes 0 to 255.
                 CM.overlayEffect.NoUseScreenCapture = true;
-                CM.overlayEffect.MaskValue.Pulse(int.Parse(args[4]), 1.0f, 0.0f, float.Parse(args[5]));
+                CM.overlayEffect.MaskValue.Pulse(int.Parse(args[4]), 1.0f, 0.0f, float.Parse(args[5], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "CAMERA_FADEOUT":
                 CM.overlayEffect.SetMask(args[0]);
                 CM.overlayEffect.fadeColor = new UnityEngine.Color(
-                    float.Parse(args[1]), float.Parse(args[2]), float.Parse(args[3]));
+                    float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
                 CM.overlayEffect.NoUseScreenCapture = true;
-                CM.overlayEffect.MaskValue.Start(float.Parse(args[4]), 0);
+                CM.overlayEffect.MaskValue.Start(float.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture), 0);
                 break;
             case "CAMERA_FADEIN":
                 CM.overlayEffect.SetMask(args[0]);
-                CM.overlayEffect.MaskValue.Start(float.Parse(args[1]), 1);
+                CM.overlayEffect.MaskValue.Start(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), 1);
                 break;
             case "CAMERA_CAPTURE":
                 if (LoadingMode) break;
@@ -158,26 +158,26 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "CAMERA_BLACKBELT":
                 // args[0] is halved before use, so the argument order is size then time while
                 // Start receives time first.
-                CM.overlayEffect.BlackBelt.Start(float.Parse(args[1]), float.Parse(args[0])*0.5f);
+                CM.overlayEffect.BlackBelt.Start(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture)*0.5f);
                 break;
             case "CAMERA_FILTER":
-                CM.overlayEffect.ColorFilter = new UnityEngine.Color(float.Parse(args[0]), float.Parse(args[1]),float.Parse(args[2]));
+                CM.overlayEffect.ColorFilter = new UnityEngine.Color(float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture),float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture));
                 // Arguments are r,g,b,alpha,time but Start receives time then alpha.
-                CM.overlayEffect.MultiAlpha.Start(float.Parse(args[4]), float.Parse(args[3]));
+                CM.overlayEffect.MultiAlpha.Start(float.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "CAMERA_SEPIA":
-                CM.overlayEffect.SepiaAlpha.Start(float.Parse(args[1]), float.Parse(args[0]));
+                CM.overlayEffect.SepiaAlpha.Start(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture));
                 break;
             case "CAMERA_RESET":
                 CM.overlayEffect.Reset();
                 break;
             case "MOVE":
-                var cameraPos = new UnityEngine.Vector3( float.Parse( args[0] ), float.Parse( args[1] ), 0 );
+                var cameraPos = new UnityEngine.Vector3( float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), 0 );
                 float cameraTime = 0.5f;
                 // Time is taken only with exactly three args; any other count keeps the 0.5
                 // default.
                 if( args.Length == 3 ){
-                    cameraTime = float.Parse( args[2] );
+                    cameraTime = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.cameraMove.Move(cameraPos,cameraTime);
                 break;
@@ -187,43 +187,43 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
                 tarPos.z = 0;
                 float time = 0.5f;
                 if(args.Length == 2){
-                    time = float.Parse( args[1] );
+                    time = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.cameraMove.Move(tarPos,time);
                 break;
             case "ZOOM":
                 float zoomTime = 0.5f;
                 if(args.Length == 2){
-                    zoomTime = float.Parse( args[1] );
+                    zoomTime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.cameraMove.Zoom(float.Parse( args[0] ), zoomTime);
+                CM.cameraMove.Zoom(float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture ), zoomTime);
                 break;
             case "ROLL":
                 var rollTime = 0.5f;
                 if(args.Length == 2){
-                    rollTime = float.Parse( args[1] );
+                    rollTime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.cameraMove.Roll(float.Parse( args[0] ), rollTime);
+                CM.cameraMove.Roll(float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture ), rollTime);
                 break;
 
             case "CHARA_SET":
                 float charaTime = 0.5f;
                 if(args.Length == 3){
-                    charaTime = float.Parse( args[2] );
+                    charaTime = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.charaManager.SetImage ( args[0], args[1], charaTime );
                 break;
             case "CHARA_IN":
                 float charaTime2 = 0.5f;
                 if(args.Length == 2){
-                    charaTime2 = float.Parse( args[1] );
+                    charaTime2 = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.charaManager.SetOpacity ( args[0], 1 ,charaTime2);
                 break;
             case "CHARA_OUT":
                 float charaTime3 = 0.5f;
                 if(args.Length == 2){
-                    charaTime3 = float.Parse( args[1] );
+                    charaTime3 = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.charaManager.SetOpacity ( args[0], 0 ,charaTime3);
                 CM.charaManager.ClearManpu( args[0], charaTime3 );
@@ -232,58 +232,58 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "CHARA_MOVE":
                 float charaTime4 = 0.5f;
                 if(args.Length == 5){
-                    charaTime4 = float.Parse( args[4] );
+                    charaTime4 = float.Parse( args[4], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                var charaMovePos = new UnityEngine.Vector3(float.Parse(args[1]), float.Parse(args[2]), float.Parse(args[3]));
+                var charaMovePos = new UnityEngine.Vector3(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
                 CM.charaManager.Move (args[0], charaMovePos, charaTime4);
                 break;
 
             case "CHARA_SORT":
-                var charaOrder = float.Parse( args[0] );
+                var charaOrder = float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture );
                 float charaOffset = 0;
                 float charaFadeTime = 0;
                 float charaMoveTime = 0.5f;
                 // The three exact-count checks are exclusive; with five or more args all extras
                 // fall back to defaults, including the offset.
                 if(args.Length == 2){
-                    charaOffset = float.Parse( args[1] );
+                    charaOffset = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 if(args.Length == 3){
-                    charaOffset = float.Parse( args[1] );
-                    charaFadeTime = float.Parse( args[2] );
+                    charaOffset = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
+                    charaFadeTime = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 if(args.Length == 4){
-                    charaOffset = float.Parse( args[1] );
-                    charaFadeTime = float.Parse( args[2] );
-                    charaMoveTime = float.Parse( args[3] );
+                    charaOffset = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
+                    charaFadeTime = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
+                    charaMoveTime = float.Parse( args[3], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.charaManager.Sort( charaOrder, charaOffset, charaFadeTime, charaMoveTime );
                 break;
 
             case "CHARA_UD":    
-                CM.charaManager.SetPulse( args[0], new UnityEngine.Vector3(0,1,0), float.Parse(args[1]), float.Parse(args[2]),float.Parse(args[3]) );
+                CM.charaManager.SetPulse( args[0], new UnityEngine.Vector3(0,1,0), float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture),float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture) );
                 break;
                 
              case "CHARA_LR":    
                 // UD pulses along +Y and LR along -X; args are name, then three floats passed
                 // through to SetPulse.
-                CM.charaManager.SetPulse( args[0], new UnityEngine.Vector3(-1,0,0), float.Parse(args[1]), float.Parse(args[2]),float.Parse(args[3]) );
+                CM.charaManager.SetPulse( args[0], new UnityEngine.Vector3(-1,0,0), float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture),float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture) );
                 break;
 
             case "MANPU_OPACITY":
                 var manpuTime = 0.5f; 
                 if(args.Length == 4){
-                    manpuTime = float.Parse( args[3] );
+                    manpuTime = float.Parse( args[3], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.charaManager.SetManpuOpacity(args[0], args[1], float.Parse( args[2] ), manpuTime );
+                CM.charaManager.SetManpuOpacity(args[0], args[1], float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture ), manpuTime );
                 break;
             
             case "MANPU_MOVE":
                 float manpuTime2 = 0.5f;
                 if(args.Length == 6){
-                    manpuTime2 = float.Parse( args[5] );
+                    manpuTime2 = float.Parse( args[5], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                var manpuMovePos = new UnityEngine.Vector3(float.Parse(args[2]), float.Parse(args[3]), float.Parse(args[4]));
+                var manpuMovePos = new UnityEngine.Vector3(float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture));
                 CM.charaManager.MoveManpu (args[0], args[1], manpuMovePos, manpuTime2);
                 break;
 
@@ -291,7 +291,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "MANPU_CLEAR":
                 var manpuTime3 = 0.5f; 
                 if(args.Length == 2){
-                    manpuTime3 = float.Parse( args[1] );
+                    manpuTime3 = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.charaManager.ClearManpu( args[0], manpuTime3 );
                 break;
@@ -304,16 +304,16 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "UI_OPACITY":
                 var uiTime = 0.5f; 
                 if(args.Length == 2){
-                    uiTime = float.Parse( args[1] );
+                    uiTime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.textWindow.SetOpacity(float.Parse( args[0] ), uiTime );
+                CM.textWindow.SetOpacity(float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture ), uiTime );
                 break;
             case "UI_COLOR":
                 // Channels are given as 0 to 255 and divided down, so 128 becomes about 0.502.
-                float colorR = float.Parse(args[0])/255.0f;
-                float colorG = float.Parse(args[1])/255.0f;
-                float colorB = float.Parse(args[2])/255.0f;
-                float colorA = float.Parse(args[3])/255.0f;
+                float colorR = float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture)/255.0f;
+                float colorG = float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture)/255.0f;
+                float colorB = float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)/255.0f;
+                float colorA = float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture)/255.0f;
                 UnityEngine.Color col = new UnityEngine.Color(colorR, colorG, colorB, colorA);
                 CM.textWindow.SetColor(col);
                 break;
@@ -324,7 +324,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "WAIT":
                 // The coroutine sets WaitFlag and advances only if it is still set after the
                 // delay, so anything that clears the flag meanwhile cancels the automatic step.
-                StartCoroutine("WaitForNext", float.Parse(args[0]) );
+                StartCoroutine("WaitForNext", float.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture) );
                 return false;
             
             case "NOSKIP":
@@ -335,21 +335,21 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "BGIMAGE":
                 float BGtime = 0.5f; 
                 if(args.Length == 2){
-                    BGtime = float.Parse( args[1] );
+                    BGtime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 // The background always uses the fixed slot "BG", so a new BGIMAGE replaces the
                 // previous one.
                 CM.stillManager.SetImage ( "BG", args[0], BGtime );
                 break;
             case "BG_MOVE":
-                var BGtargetPos = new UnityEngine.Vector3( float.Parse( args[0] ), float.Parse( args[1] ), float.Parse(args[2]) );
-                CM.stillManager.Move( "BG", BGtargetPos, float.Parse( args[3] ) );
+                var BGtargetPos = new UnityEngine.Vector3( float.Parse( args[0], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture) );
+                CM.stillManager.Move( "BG", BGtargetPos, float.Parse( args[3], System.Globalization.CultureInfo.InvariantCulture ) );
                 break;
 
             case "STILL":
                 var stillTime = 0.5f;
                 if(args.Length == 2){
-                    stillTime = float.Parse( args[1] );
+                    stillTime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 // A still uses its image name as its slot name, so moving or clearing it later
                 // takes the same name.
@@ -358,35 +358,35 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
 
             case "STILL_MOVE":
 
-                var stillTargetPos = new UnityEngine.Vector3( float.Parse( args[1] ), float.Parse( args[2] ), float.Parse(args[3]) );
-                CM.stillManager.Move( args[0], stillTargetPos, float.Parse( args[4] ) );
+                var stillTargetPos = new UnityEngine.Vector3( float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture ), float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture) );
+                CM.stillManager.Move( args[0], stillTargetPos, float.Parse( args[4], System.Globalization.CultureInfo.InvariantCulture ) );
                 break;
 
             case "STILL_SIZE":
                 var stillTime2 = 0.5f;
                 if(args.Length == 3){
-                    stillTime2 = float.Parse( args[2] );
+                    stillTime2 = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.stillManager.SetSIze( args[0], float.Parse( args[1] ), stillTime2 );
+                CM.stillManager.SetSIze( args[0], float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), stillTime2 );
                 break;
 
             case "STILL_OPACITY":
                 var stillTime3 = 0.5f;
                 if(args.Length == 3){
-                    stillTime3 = float.Parse( args[2] );
+                    stillTime3 = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.stillManager.SetOpacity( args[0], float.Parse( args[1] ), stillTime3 );
+                CM.stillManager.SetOpacity( args[0], float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), stillTime3 );
                 break;
             
             case "STILL_PULSE":    
-                UnityEngine.Vector3 pulseParam = new UnityEngine.Vector3(float.Parse(args[1]), float.Parse(args[2]),float.Parse(args[3]));
-                CM.stillManager.SetPulse( args[0], pulseParam, float.Parse(args[4]), float.Parse(args[5]),int.Parse(args[6]) );
+                UnityEngine.Vector3 pulseParam = new UnityEngine.Vector3(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture),float.Parse(args[3], System.Globalization.CultureInfo.InvariantCulture));
+                CM.stillManager.SetPulse( args[0], pulseParam, float.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture), float.Parse(args[5], System.Globalization.CultureInfo.InvariantCulture),int.Parse(args[6]) );
                 break;
 
             case "STILL_CLEAR":
                 var stillTime4 = 0.5f;
                 if(args.Length == 2){
-                    stillTime4 = float.Parse( args[1] );
+                    stillTime4 = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 // With no arguments every still is cleared; the time then stays at 0.5.
                 if( args.Length < 1){
@@ -399,7 +399,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "BGM":
                 float bgmTime = 0f;
                 if(args.Length == 2){
-                    bgmTime = float.Parse( args[1] );
+                    bgmTime = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.audioManager.PlayBGM ( args[0], bgmTime );
                 // BGM ramps volume to 1 over the same time as the fade, while BGM_PLAY jumps it to
@@ -409,7 +409,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "BGM_PLAY":
                 float bgmTime3 = 0f;
                 if(args.Length == 2){
-                    bgmTime3 = float.Parse( args[1] );
+                    bgmTime3 = float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture );
                 }
                 CM.audioManager.PlayBGM ( args[0],bgmTime3 );
                 CM.audioManager.SetBGMVolume ( 1.0f, 0 );
@@ -418,16 +418,16 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
                 float bgmStopTime = 0f;
                 if( args.Length == 1 ){
                     // A non-numeric single argument leaves the stop time at 0, an immediate stop.
-                    if(float.TryParse( args[ 0 ],out bgmStopTime ) )
+                    if(float.TryParse( args[ 0 ], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out bgmStopTime ) )
                     {
-                        bgmStopTime = float.Parse( args[ 0 ] );
+                        bgmStopTime = float.Parse( args[ 0 ], System.Globalization.CultureInfo.InvariantCulture );
                     }
                 }
                 CM.audioManager.StopBGM (bgmStopTime );
 
                 break;
             case "BGM_VOLUME":
-                CM.audioManager.SetBGMVolume ( float.Parse(args[ 0 ]), float.Parse( args[ 1 ] ) );
+                CM.audioManager.SetBGMVolume ( float.Parse(args[ 0 ], System.Globalization.CultureInfo.InvariantCulture), float.Parse( args[ 1 ], System.Globalization.CultureInfo.InvariantCulture ) );
                 break;
             case "SE":
                 // Zero or four or more args play nothing; the last PlaySE parameter is always 1.
@@ -435,10 +435,10 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
                     CM.audioManager.PlaySE ( args[ 0 ], 1, 0, 1);
                 }
                 if( args.Length == 2){
-                    CM.audioManager.PlaySE ( args[ 0 ], float.Parse( args[ 1 ] ) , 0, 1);
+                    CM.audioManager.PlaySE ( args[ 0 ], float.Parse( args[ 1 ], System.Globalization.CultureInfo.InvariantCulture ) , 0, 1);
                 }
                 if( args.Length == 3){
-                    CM.audioManager.PlaySE ( args[ 0 ], float.Parse( args[ 1 ] ), float.Parse( args[ 2 ] ), 1);
+                    CM.audioManager.PlaySE ( args[ 0 ], float.Parse( args[ 1 ], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( args[ 2 ], System.Globalization.CultureInfo.InvariantCulture ), 1);
                 }
                 break;
                 
@@ -490,19 +490,19 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
             case "GOTO_SCENE_LESS": 
                 // Argument order is file, parameter, threshold; when the test fails the script
                 // simply continues.
-                if(GlobalData.Instance.GetParam(args[1]) < float.Parse(args[2])) CM.interpreter.OpenScript ( args[0] );
+                if(GlobalData.Instance.GetParam(args[1]) < float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.OpenScript ( args[0] );
                 break;
                 
             case "GOTO_SCENE_GREATER": 
-                if(GlobalData.Instance.GetParam(args[1]) > float.Parse(args[2])) CM.interpreter.OpenScript ( args[0] );
+                if(GlobalData.Instance.GetParam(args[1]) > float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.OpenScript ( args[0] );
                 break;
                 
             case "GOTO_SCENE_EQUAL": 
-                if(GlobalData.Instance.GetParam(args[1]) == float.Parse(args[2])) CM.interpreter.OpenScript ( args[0] );
+                if(GlobalData.Instance.GetParam(args[1]) == float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.OpenScript ( args[0] );
                 break;
                 
             case "GOTO_SCENE_NOT_EQUAL": 
-                if(GlobalData.Instance.GetParam(args[1]) != float.Parse(args[2])) CM.interpreter.OpenScript ( args[0] );
+                if(GlobalData.Instance.GetParam(args[1]) != float.Parse(args[2], System.Globalization.CultureInfo.InvariantCulture)) CM.interpreter.OpenScript ( args[0] );
                 break;
                 
             
@@ -523,7 +523,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
     				CM.systemSave.Save ();
     				float volume = 1.0f;
     				if(args.Length == 2){
-    				    volume = float.Parse(args[1]);
+    				    volume = float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture);
     				}
     				CM.audioManager.Mute();
     				CM.commandProcessor.StopSkip();  

@@ -53,10 +53,10 @@ public class ResourcePath
             Offset = Offset.Substring(1, Offset.Length - 2);
             string[] Offsets = Offset.Split("&".ToCharArray());
 
-            float x0 = float.Parse(Offsets[0]);
-            float y0 = float.Parse(Offsets[1]);
-            float x1 = float.Parse(Offsets[2]);
-            float y1 = float.Parse(Offsets[3]);
+            float x0 = float.Parse(Offsets[0], System.Globalization.CultureInfo.InvariantCulture);
+            float y0 = float.Parse(Offsets[1], System.Globalization.CultureInfo.InvariantCulture);
+            float x1 = float.Parse(Offsets[2], System.Globalization.CultureInfo.InvariantCulture);
+            float y1 = float.Parse(Offsets[3], System.Globalization.CultureInfo.InvariantCulture);
 
             // For the rectangle 0.2,0.1 to 0.6,0.5 this gives (0.2, 0.5, 2.5, 2.5): the offset
             // with Y flipped, then the inverse scale.

@@ -99,6 +99,21 @@ public class StageTests
 		Assert.InRange((cam.localPosition - new Vector3(100, 220, 0)).magnitude, 0, 0.87f);
 		story.Do("wait 1");
 		Assert.Equal(new Vector3(100, 220, 0), cam.localPosition);
+
+		// Numbers in scripts and image names are read alike where the system writes 0,5.
+		var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			story = new Story("#ZOOM=0.5,0\n#STILL=ev01_3,0\none");
+			story.Begin();
+			Assert.Equal(20f, CM.cameraMove.GetComponent<Camera>().fieldOfView);
+			Assert.Equal(new Vector4(0.2f, 0.5f, 2.5f, 2.5f).ToString(), Look("ev01").GetVector("_NextOffset").ToString());
+		}
+		finally
+		{
+			System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
