@@ -205,8 +205,9 @@ public class Interpreter : MonoBehaviour
 		GlobalData.Instance.RegionString = regions ?? new List<string>();
 
 		// Each Next also records LastLine, and one call may advance several lines through
-		// commands, so CurrentLine can end past the target.
-		while (CurrentLine < line)
+		// commands, so CurrentLine can end past the target. A target past the script's end stops
+		// at the end.
+		while (CurrentLine < line && CurrentLine < data[CurrentScript].lines.Count)
 		{
 			Next();
 		}

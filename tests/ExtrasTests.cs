@@ -116,9 +116,15 @@ public class ExtrasTests
 		Assert.Equal("TWO changed", Story.Text);
 		story.Do("key LeftArrow", "wait 0.5");
 		Assert.Equal("one", Story.Text);
-		File.SetLastWriteTime(Story.Write(story.Data, "00000", "ONE edited\ntwo"), DateTime.Now.AddMinutes(2));
+		File.SetLastWriteTime(Story.Write(story.Data, "00000", "ONE edited\ntwo\nthree"), DateTime.Now.AddMinutes(2));
 		story.Do("key DownArrow", "wait 0.5");
 		Assert.Equal("ONE edited", Story.Text);
+
+		// A script cut short before the last line read reloads to its end.
+		story.Click(2);
+		File.SetLastWriteTime(Story.Write(story.Data, "00000", "short"), DateTime.Now.AddMinutes(3));
+		story.Do("wait 2.6");
+		Assert.Equal("short", Story.Text);
 	}
 
 	[Fact]
