@@ -60,7 +60,7 @@ public class Character : StillImage
 
 	private void SetManpuIndex(int num, float time)
 	{
-		if (currentManpu >= 0)
+		if (currentManpu >= 0 && currentManpu != num)
 		{
 			CopyManpuInfo(currentManpu, num, time);
 		}

@@ -52,7 +52,7 @@ public class StageTests
 	public void J15_CharactersEnterMoveSortPulseCarryMarksAndLeave()
 	{
 		var story = new Story("#CHARA_SET=Akari,2_angry,0\n#CHARA_IN=Akari,0\n#CHARA_SET=Ren,1_normal,0\n#CHARA_IN=Ren,0\n#CHARA_SORT=300,10,0,0\nshown\n"
-			+ "#CHARA_MOVE=Akari,1,2,0.05,0\n#CHARA_UD=Ren,5,3.14159,0\n#CHARA_LR=Akari,5,3.14159,0\n#MANPU_OPACITY=Akari,sweat,1,0\n#MANPU_MOVE=Akari,sweat,3,4,0,0\nmoved\n"
+			+ "#CHARA_MOVE=Akari,1,2,0.05,0\n#CHARA_UD=Ren,5,3.14159,0\n#CHARA_LR=Akari,5,3.14159,0\n#MANPU_OPACITY=Akari,sweat,1,0\n#MANPU_MOVE=Akari,sweat,3,4,0,0\n#CHARA_SET=Akari,2_angry,0\nmoved\n"
 			+ "#MANPU_CLEAR=Akari,0\n#CHARA_OUT=Ren,0\nout\n#CHARA_SET=Ren,1_normal,0\n#CHARA_IN=Ren,0.5\nback");
 		story.Begin();
 		var akari = Story.Find<Character>("Akari");
@@ -69,7 +69,9 @@ public class StageTests
 		Assert.NotEqual(10f, ren.transform.localPosition.y);
 		Assert.Equal("Akari", akari.transform.parent.GetChild(1).name);
 		var sweat = akari.Manpu[1].GetChild(0);
+		// A face of the same group keeps the shown mark.
 		Assert.True(sweat.gameObject.activeSelf);
+		Assert.Equal(1f, Look("sweat").GetFloat("_opacity"));
 		Assert.Equal(new Vector3(3, 4, 0), sweat.localPosition);
 
 		story.Click();
