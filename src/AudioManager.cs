@@ -72,17 +72,17 @@ public class AudioManager : MonoBehaviour
 
 	public bool isPlaying()
 	{
-		return BGM[0].isPlaying;
+		return BGM[(int)CrossFade.m_B].isPlaying;
 	}
 
 	public void Pause()
 	{
-		BGM[0].Pause();
+		BGM[(int)CrossFade.m_B].Pause();
 	}
 
 	public void Play()
 	{
-		BGM[0].Play();
+		BGM[(int)CrossFade.m_B].Play();
 	}
 
 	/// <summary>
@@ -166,7 +166,7 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 
-		PlaySE(buttonSE, 0.5f * CM.configPanel.SEVolume.value * CM.configPanel.MasterVolume.value, 0, 2);
+		PlaySE(buttonSE, 0.5f, 0, 2);
 	}
 
 	public void PlayButtonPressSE()
@@ -177,7 +177,7 @@ public class AudioManager : MonoBehaviour
 			return;
 		}
 
-		PlaySE(buttonSE, 0.5f * CM.configPanel.SEVolume.value * CM.configPanel.MasterVolume.value, 0, 1);
+		PlaySE(buttonSE, 0.5f, 0, 1);
 	}
 
 	public void PlaySE(string name, float ShotVolume = 1, float pan = 0, float pitch = 1)

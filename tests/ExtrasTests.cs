@@ -54,6 +54,13 @@ public class ExtrasTests
 		story.Do("click MusicPlay", "slide MusicVolume 0.5");
 		Assert.True(bgm.isPlaying);
 		Assert.Equal(0.5f, bgm.volume);
+
+		// After a story's music in the first source the title's comes in the second; play pauses that.
+		story = new Story("#BGM=bgm01,0\ntext");
+		story.Begin();
+		story.Do("click Title", "click TitleDialogYes", "wait 2", "click TitleExtra", "click MusicRoom", "click MusicPlay");
+		Assert.False(Story.Source("BGM2").isPlaying);
+		Assert.Equal("Play", Story.Find<Image>("MusicPlay").sprite.name);
 	}
 
 	[Fact]
