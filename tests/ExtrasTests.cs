@@ -154,6 +154,9 @@ public class ExtrasTests
 		Assert.InRange(name.color.a, 0.5f, 0.99f);
 		Assert.InRange(name.characterSpacing, -14f, -1f);
 		Assert.Equal(new Vector2(0, 36).ToString(), Story.Find<RectTransform>("TextSideIcon").anchoredPosition.ToString());
+		Story.Find<VALSATO.ENGINE2D.UI.TextSideIcon>("TextSideIcon").character = 2;
+		story.Do("wait 0.1");
+		Assert.Equal((Vector2)CM.textWindow.GetComponent<TextMeshProUGUI>().textInfo.meshInfo[0].vertices[9], Story.Find<RectTransform>("TextSideIcon").anchoredPosition);
 		story.Do("click Auto");
 		Assert.Equal("Selected", Story.Find<Image>("Auto").sprite.name);
 

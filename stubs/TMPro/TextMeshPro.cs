@@ -16,15 +16,17 @@ namespace TMPro
 			set { m_text = value ?? ""; }
 		}
 
-		/// <summary>One mesh, four vertices a character: bottom-left, top-left, top-right, bottom-right.</summary>
+		/// <summary>One mesh (material 0), four vertices a character: bottom-left, top-left, top-right, bottom-right.</summary>
 		public TMP_TextInfo textInfo
 		{
 			get
 			{
 				float advance = fontSize / 2 + characterSpacing;
 				var vertices = new Vector3[m_text.Length * 4];
+				var characters = new TMP_CharacterInfo[m_text.Length];
 				for (int i = 0; i < m_text.Length; i++)
 				{
+					characters[i].vertexIndex = i * 4;
 					float x = i * advance;
 					vertices[i * 4] = new Vector3(x, 0, 0);
 					vertices[i * 4 + 1] = new Vector3(x, fontSize, 0);
@@ -32,7 +34,7 @@ namespace TMPro
 					vertices[i * 4 + 3] = new Vector3(x + fontSize / 2, 0, 0);
 				}
 				var mesh = new TMP_MeshInfo { vertices = vertices, vertexCount = vertices.Length };
-				return new TMP_TextInfo { meshInfo = new[] { mesh } };
+				return new TMP_TextInfo { meshInfo = new[] { mesh }, characterInfo = characters, characterCount = characters.Length };
 			}
 		}
 	}
@@ -40,6 +42,14 @@ namespace TMPro
 	public class TMP_TextInfo
 	{
 		public TMP_MeshInfo[] meshInfo;
+		public TMP_CharacterInfo[] characterInfo;
+		public int characterCount;
+	}
+
+	public struct TMP_CharacterInfo
+	{
+		public int materialReferenceIndex;
+		public int vertexIndex;
 	}
 
 	public struct TMP_MeshInfo

@@ -24,14 +24,16 @@ namespace VALSATO.ENGINE2D.UI
             if (rectTransform == null)
                 rectTransform = GetComponent<RectTransform>();
 
-            // Both bounds are checked because meshInfo and vertexCount change whenever the text is
-            // rebuilt.
-            if (tmpText != null && tmpText.textInfo.meshInfo.Length > character)
+            // Both bounds are checked because characterCount and vertexCount change whenever the
+            // text is rebuilt. meshInfo is per material, so the character's own entry says which
+            // mesh holds its vertices and where they start.
+            if (tmpText != null && tmpText.textInfo.characterCount > character)
             {
-                var info = tmpText.textInfo.meshInfo[character];
-                if (info.vertexCount > characterVertexIndex)
+                var ch = tmpText.textInfo.characterInfo[character];
+                var info = tmpText.textInfo.meshInfo[ch.materialReferenceIndex];
+                if (info.vertexCount > ch.vertexIndex + characterVertexIndex)
                 {
-                    Vector3 pos = info.vertices[characterVertexIndex];
+                    Vector3 pos = info.vertices[ch.vertexIndex + characterVertexIndex];
                     // The vertex is in the text mesh's local space; offset is added after it.
                     rectTransform.anchoredPosition = pos + offset;
                 }
