@@ -133,6 +133,11 @@ public class SavePanel : FadeinPanel
             TextMeshProUGUI label = itemList[i].GetComponentInChildren<TextMeshProUGUI>();
             Button button = itemList[i].GetComponentInChildren<Button>();
             string thumbFile = GetThumbFilename(page, i);
+            // A thumbnail made by an earlier load of the page is released before it is replaced.
+            if (thumb.texture != NodataTex)
+            {
+                Destroy(thumb.texture);
+            }
             // The thumbnail file decides whether a slot has data; its .dat file is then assumed to
             // exist.
             if (File.Exists(thumbFile))
@@ -188,10 +193,13 @@ public class SavePanel : FadeinPanel
         // Reads the screenshot SaveTempImage wrote earlier, so one must exist before saving.
         System.Drawing.Bitmap capture = new System.Drawing.Bitmap(captureName);
         System.Drawing.Bitmap small = new System.Drawing.Bitmap(512, 512);
-        System.Drawing.Graphics.FromImage(small).DrawImage(capture,
-            new System.Drawing.Rectangle(0, 0, small.Width, small.Height),
-            new System.Drawing.Rectangle(0, 0, capture.Width, capture.Height),
-            System.Drawing.GraphicsUnit.Pixel);
+        using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(small))
+        {
+            g.DrawImage(capture,
+                new System.Drawing.Rectangle(0, 0, small.Width, small.Height),
+                new System.Drawing.Rectangle(0, 0, capture.Width, capture.Height),
+                System.Drawing.GraphicsUnit.Pixel);
+        }
         small.Save(thumbnailName);
         // Both bitmaps are disposed before the file is read back, releasing the handle on the
         // thumbnail file.
@@ -239,7 +247,7 @@ public class SavePanel : FadeinPanel
 
     public void AutoLoad()
     {
-        // Unlike QuickLoad, this returns quietly when no auto save file exists.
+        // Returns quietly when no auto save file exists, as QuickLoad does.
         if (!HasAutoSave()) { return; }
         SaveData data = new SaveData();
         data.Filename = autoSaveName;
@@ -260,6 +268,7 @@ public class SavePanel : FadeinPanel
 
     public void QuickLoad()
     {
+        if (!File.Exists(quickSaveName)) { return; }
         SaveData data = new SaveData();
         data.Filename = quickSaveName;
         data.Load();

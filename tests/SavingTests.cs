@@ -40,10 +40,13 @@ public class SavingTests
 		var png = File.ReadAllBytes(story.Saved("SaveData\\P0_1.thumdat"));
 		Assert.Equal(512, png[18] << 8 | png[19]);
 		Assert.Matches(@"^File001_\d{4}/\d\d/\d\d_\d\d:\d\d:\d\d$", Label("SaveSlot1"));
+		var thumb = ConsoleHost.Find("SaveSlot1").GetComponentInChildren<RawImage>().texture;
 
 		story.Do("click SavePage2");
 		Assert.Equal(1, Story.Find<SavePanel>("SavePanel").CurrentPage);
 		Assert.Equal("File010_NO DATA", Label("SaveSlot1"));
+		// The page's thumbnails are released when another page is loaded.
+		Assert.True(thumb == null);
 		story.Do("click SaveNext", "click SaveNext", "click SavePrev");
 		Assert.Equal(2, Story.Find<SavePanel>("SavePanel").CurrentPage);
 		story.Do("right");

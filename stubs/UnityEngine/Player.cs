@@ -244,7 +244,12 @@ namespace UnityEngine
 					Kill(go);
 					continue;
 				}
-				var c = (Component)o;
+				var c = o as Component;
+				if (c == null)
+				{
+					o.destroyed = true;
+					continue;
+				}
 				var mb = c as MonoBehaviour;
 				if (mb != null && mb.awakened && mb.enabled && c.gameObject.activeInHierarchy) Send(mb, "OnDisable");
 				c.gameObject.components.Remove(c);
