@@ -65,6 +65,7 @@ public class Backlog : MonoBehaviour
 
 		if (infoList == null)
 		{
+			GlobalData.Instance.SetScreenGuard(transform);
 			return;
 		}
 

@@ -152,8 +152,10 @@ public class ConfigPanel : FadeinPanel {
     config.BGMVolume = 1.0f;
     config.SEVolume = 1.0f;
     config.VoiceVolume = 1.0f;
-    for (int i = 0; i < config.CharacterVolumes.Count; i++) {
-      config.CharacterVolumes[i] = 1.0f;
+    // One default per slider, so ApplyVolumeView resets them all whatever the file held.
+    config.CharacterVolumes.Clear();
+    for (int i = 0; i < characterVoiceVolumes.Count; i++) {
+      config.CharacterVolumes.Add(1.0f);
     }
 
     ApplyVolumeView();

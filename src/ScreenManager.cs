@@ -20,7 +20,7 @@ public class ScreenManager : MonoBehaviour
 			}
 			else
 			{
-				Screen.SetResolution((int)(Screen.width * CurrentAspectRatio), Screen.height, true);
+				Screen.SetResolution((int)(Screen.height * CurrentAspectRatio), Screen.height, true);
 			}
 
 		}

@@ -64,6 +64,7 @@ public class TextWindow : MonoBehaviour
 
 		text.text = "";
 		CurrentString = txt;
+		CurrentLetter = 0;
 		StartTime = Time.time;
 	}
 

@@ -10,12 +10,16 @@ public class TitleBackButton : MonoBehaviour {
     public FadeinPanel Title;
 
     /// <summary>
-    /// Yes listeners are set once at Start, and QuitButton clears them with RemoveAllListeners when
-    /// it opens the same dialog.
+    /// Yes listeners are set each time the dialog opens, since QuitButton clears them with
+    /// RemoveAllListeners when it opens the same dialog.
     /// </summary>
     void Start()
     {
         GetComponent<Button>().onClick.AddListener(onClick);
+    }
+
+    void onClick()
+    {
         dialog.YesButton.onClick.RemoveAllListeners();
         // Listeners run in the order added: load the start script, close the dialog, show the
         // title, then stop skip and auto.
@@ -24,10 +28,6 @@ public class TitleBackButton : MonoBehaviour {
         dialog.YesButton.onClick.AddListener(Title.Show);
         dialog.YesButton.onClick.AddListener(CM.commandProcessor.StopSkip);
         dialog.YesButton.onClick.AddListener(CM.commandProcessor.StopAuto);
-    }
-
-    void onClick()
-    {
         dialog.Show();
     }
 }
