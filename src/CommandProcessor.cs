@@ -367,7 +367,7 @@ public class CommandProcessor : UnityEngine.MonoBehaviour {
                 if(args.Length == 3){
                     stillTime2 = float.Parse( args[2], System.Globalization.CultureInfo.InvariantCulture );
                 }
-                CM.stillManager.SetSIze( args[0], float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), stillTime2 );
+                CM.stillManager.SetSize( args[0], float.Parse( args[1], System.Globalization.CultureInfo.InvariantCulture ), stillTime2 );
                 break;
 
             case "STILL_OPACITY":

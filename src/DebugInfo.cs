@@ -27,7 +27,7 @@ public class DebugInfo : MonoBehaviour
 		}
 
 		str += "LocalParams : " + tmp + "\r\n";
-		str += "ClearFlag : " + CM.systemSave.GetALLClerFlag() + "\r\n";
+		str += "ClearFlag : " + CM.systemSave.GetALLClearFlag() + "\r\n";
 		str += "Locked:" + GlobalData.Instance.GetScreenLocker();
 
 		Info.text = str;

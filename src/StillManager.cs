@@ -44,7 +44,7 @@ public class StillManager : MonoBehaviour
 		SearchStill(stillName).Move(pos, time);
 	}
 
-	public void SetSIze(string stillName, float size, float time)
+	public void SetSize(string stillName, float size, float time)
 	{
 		SearchStill(stillName).SetSize(size, time);
 	}

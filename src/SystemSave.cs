@@ -123,7 +123,7 @@ public class SystemSave : MonoBehaviour
         return clearFlag.Contains(s);
     }
 
-    public string GetALLClerFlag()
+    public string GetALLClearFlag()
     {
         // Every entry gets a leading comma, e.g. {a,b} gives ",a,b", and an empty set gives "".
         string str = "";
