@@ -282,12 +282,12 @@ public class AudioManager : MonoBehaviour
 			// Lookup by name is case-insensitive and returns the first match in pathList.
 			if (res.Name.ToLower().CompareTo(s.ToLower()) == 0)
 			{
-				AudioClip tex = (Resources.Load(res.Path) as AudioClip);
-				if (tex == null)
+				AudioClip clip = Resources.Load(res.Path) as AudioClip;
+				if (clip == null)
 				{
 					Debug.LogError("ファイルのインポートに問題があります。Reimportしてください");
 				}
-				return tex;
+				return clip;
 			}
 		}
 
