@@ -21,7 +21,6 @@ public class Motion_Pinpong : MonoBehaviour {
 		
   // Update is called once per frame
   void Update () {
-    const float PI = 3.1415927f;
     // One cycle lasts 1 / MoveSpeed seconds; at 0.5 that is 2 seconds.
     weight += MoveSpeed * Time.deltaTime;
     if (weight > 1) {
@@ -33,7 +32,7 @@ public class Motion_Pinpong : MonoBehaviour {
     }
     // sin(weight * PI) rises from 0 to 1 and back to 0 as weight goes from 0 to 1, so the shape
     // peaks at WeightRate * 100 when weight is 0.5.
-    smr.SetBlendShapeWeight(CurrentMotion, Mathf.Abs(Mathf.Sin( weight * PI ) ) * WeightRate * 100);
+    smr.SetBlendShapeWeight(CurrentMotion, Mathf.Abs(Mathf.Sin( weight * Mathf.PI ) ) * WeightRate * 100);
   }
   public float MaxMoveSpeed = 0.6f;
   public float MinMoveSpeed = 0.4f;
