@@ -71,7 +71,7 @@ public class Character : StillImage
 	{
 		for (int i = 0; i < Manpu.Count; i++)
 		{
-			StillImage[] si = (Manpu[i].GetComponentsInChildren<StillImage>());
+			StillImage[] si = Manpu[i].GetComponentsInChildren<StillImage>();
 			foreach (StillImage s in si)
 			{
 				s.Initialize(false);
@@ -113,7 +113,7 @@ public class Character : StillImage
 		for (int i = 0; i < t.childCount; i++)
 		{
 			StillImage si = t.GetChild(i).GetComponentInChildren<StillImage>(true);
-			if ((si.gameObject.activeSelf == true))
+			if (si.gameObject.activeSelf == true)
 			{
 				si.SetOpacity(0, time);
 			}

@@ -231,7 +231,7 @@ public class Interpreter : MonoBehaviour
 		// Rereads every script from disk first, so the data indices may shift.
 		UpdateData();
 
-		if ((LastLineCollection.Count) <= num)
+		if (LastLineCollection.Count <= num)
 		{//文頭
 			Load(data[CurrentScript].name, 0, GlobalData.Instance.GetAllParams(), GlobalData.Instance.RegionString);
 			return;

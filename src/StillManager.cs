@@ -112,12 +112,12 @@ public class StillManager : MonoBehaviour
 		// This test uses the full name, and the new object is placed before Initialize and naming.
 		if (stillname.Contains("BG"))
 		{
-			trans.transform.localScale = new Vector3(35.6f, 20f, 1) * BGScale;//BGは9:16でオブジェクトを作成
+			trans.localScale = new Vector3(35.6f, 20f, 1) * BGScale;//BGは9:16でオブジェクトを作成
 			trans.localPosition = new Vector3(0, 0, 100);//Evの後ろになる？
 		}
 		else
 		{
-			trans.transform.localScale = new Vector3(0.0391f, 0.022f, 1);//立ち絵も9:16でオブジェクトを作成
+			trans.localScale = new Vector3(0.0391f, 0.022f, 1);//立ち絵も9:16でオブジェクトを作成
 			trans.localPosition = new Vector3(0, 0, 0.11f);
 		}
 
